@@ -524,7 +524,7 @@ namespace M300Config
             Guid gHid = HIDGuid;
             // Flag 18 is DIGCF_PRESENT | DIGCF_DEVICEINTERFACE, so only devices that are currently
             // connected are listed.
-            IntPtr hInfoSet = SetupDiGetClassDevs(ref gHid, null, IntPtr.Zero, 18);
+            IntPtr hInfoSet = hDevInfo = SetupDiGetClassDevs(ref gHid, null, IntPtr.Zero, 18);
             try
             {
                 DeviceInterfaceData oInterface = new DeviceInterfaceData();

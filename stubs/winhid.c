@@ -83,7 +83,7 @@ void *SetupDiGetClassDevs(GUID *guid, const char *enumerator, void *parent, uint
 
 int SetupDiEnumDeviceInterfaces(DeviceList *list, uint32_t info, GUID *guid, uint32_t index, DeviceInterfaceData *data)
 {
-    if (index >= (uint32_t)list->count)
+    if ((int)index >= list->count)
         return 0;
     data->guid = *guid;
     data->flags = 1;
@@ -100,9 +100,12 @@ int SetupDiGetDeviceInterfaceDetail(DeviceList *list, DeviceInterfaceData *data,
     return 1;
 }
 
+/* Like Windows, refuses a list that is not one or is destroyed already. */
 int SetupDiDestroyDeviceInfoList(DeviceList *list)
 {
-    free(list);
+    if (list == NULL || list->count < 0)
+        return 0;
+    list->count = -1;
     return 1;
 }
 
