@@ -359,9 +359,9 @@ namespace M300Config
             return dType;
         }
         /// <summary>
-        /// Joins the payload of every packet in Relist, which starts at offset 3. Each packet after
-        /// the first is copied to offset 0 again, so it overwrites the one before instead of being
-        /// appended. Calling this also counts TNum down to zero.
+        /// Joins the payload of every packet in Relist, which starts at offset 3: packet k lands at
+        /// offset k * 61, and the last one brings what is left of TLength. Calling this also counts
+        /// TNum down to zero.
         /// </summary>
         public byte[] analyze(ref string RetrData)
         {
@@ -373,12 +373,13 @@ namespace M300Config
                 byte[] buffer = item.Buffer;
                 if (this.TNum == 1)
                 {
-                    Array.Copy(buffer, 3, oentityByteArray, 0, this.TLength);
+                    Array.Copy(buffer, 3, oentityByteArray, j, this.TLength - j);
                 }
                 else
                 {
-                    Array.Copy(buffer, 3, oentityByteArray, 0, 61);
+                    Array.Copy(buffer, 3, oentityByteArray, j, 61);
                 }
+                j += 61;
                 this.TNum--;
             }
             if (oentityByteArray.Length != 0)
