@@ -97,17 +97,7 @@ namespace M300Config.Tests
         }
 
         [Fact]
-        public void SN_writes_the_serial_that_INFO_reads_back()
-        {
-            using (Device dev = new Device())
-            {
-                Assert.Equal("response 6", dev.Send(3, "SN=A0010"));
-                Assert.Equal("info A0010", dev.Send(4, "INFO"));
-            }
-        }
-
-        [Fact]
-        public void A_serial_longer_than_one_report_is_read_back_whole()
+        public void SN_writes_a_serial_longer_than_one_report_that_INFO_reads_back_whole()
         {
             string serial = string.Concat(Enumerable.Range(0, 100).Select(i => (char)('A' + i % 26)));
             using (Device dev = new Device())
