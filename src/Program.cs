@@ -50,21 +50,23 @@ namespace M300Config
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            // Runs the message loop on this STA thread until the M300SetConfig window closes.
-            Application.Run(new M300SetConfig());
             Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
 
             // 添加未处理异常事件
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            // Runs the message loop on this STA thread until the M300SetConfig window closes.
+            Application.Run(new M300SetConfig());
         }
         static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
             string error = e.Exception.ToString();
+            LogTestTxt.Logtest(error);
         }
         static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             Exception error = e.ExceptionObject as Exception;
             string strDateInfo = error.ToString();
+            LogTestTxt.Logtest(strDateInfo);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -12,6 +14,37 @@ namespace M300Config.Tests
         public void Main_window_sends_TYPE_shows_the_model_and_is_found_again()
         {
             LogTestTxtTests.InProgramDomain(SendTypeThroughTheWindow);
+        }
+
+        [Fact]
+        public void Main_logs_an_error_raised_on_the_window_thread()
+        {
+            LogTestTxtTests.InProgramDomain(RaiseAnErrorWhileMainRuns);
+        }
+
+        static void RaiseAnErrorWhileMainRuns()
+        {
+            string marker = "窗口线程错误 " + Guid.NewGuid();
+            int ticks = 0;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                if (++ticks == 1)
+                {
+                    Form failing = new Form();
+                    failing.Load += (s, a) => { throw new InvalidOperationException(marker); };
+                    failing.Show();
+                }
+                else
+                {
+                    timer.Stop();
+                    Application.Exit();
+                }
+            };
+            timer.Start();
+            typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log", DateTime.Now.ToString("yyyy_MM") + ".txt");
+            Assert.Contains(marker, File.ReadAllText(file));
         }
 
         static void SendTypeThroughTheWindow()
