@@ -144,7 +144,7 @@ namespace M300Config
             if (this.history)
             {
 
-                  m_oFile.Close();
+                  m_oFile?.Close();
                 IsOpen = false;
                 history = false;
             }

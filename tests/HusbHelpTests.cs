@@ -59,12 +59,15 @@ namespace M300Config.Tests
         static extern int unsetenv(string name);
 
         [Fact]
-        public void Ck_device_finds_either_pair_and_nothing_when_none_is_plugged_in()
+        public void Ck_device_finds_either_pair_and_nothing_when_none_is_plugged_in_and_a_found_device_closes_unopened()
         {
             try
             {
                 setenv("M300_STUB_DEVICE", "vid_0483&pid_5710", 1);
-                Assert.True(new HusbHelp().ck_device());
+                HusbHelp found = new HusbHelp();
+                Assert.True(found.ck_device());
+                found.CloseDevice();
+                found.Dispost();
                 setenv("M300_STUB_DEVICE", "vid_0011&pid_1100", 1);
                 Assert.True(new HusbHelp().ck_device());
                 setenv("M300_STUB_DEVICE", "", 1);
