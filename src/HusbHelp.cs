@@ -105,9 +105,8 @@ namespace M300Config
                         HidP_GetCaps(lpData, out oCaps);
                         m_nInputReportLength = oCaps.InputReportByteLength;
                         m_nOutputReportLength = oCaps.OutputReportByteLength;
-                        // The SafeFileHandle does not own the handle, so closing the stream leaves
-                        // the raw handle open.
-                        m_oFile = new FileStream(new SafeFileHandle(m_hHandle, false), FileAccess.ReadWrite, m_nInputReportLength, true);
+                        // The SafeFileHandle owns the handle, so closing the stream closes it.
+                        m_oFile = new FileStream(new SafeFileHandle(m_hHandle, true), FileAccess.ReadWrite, m_nInputReportLength, true);
                         IsOpen = true;
                         // The first read is started on its own thread; each completed read then
                         // starts the next one in ReadCompleted.
