@@ -306,11 +306,9 @@ namespace M300Config
                             case 11:
                             case 12:
                             case 13:
-                                // Test replies are read from the last packet only, with the
-                                // payload starting at offset 4; a single byte of 6 is treated as
-                                // an acknowledgement.
-                                byte[] oentityByteArray2 = new byte[this.TLength];
-                                Array.Copy(inputBuffer, 4, oentityByteArray2, 0, this.TLength);
+                                // Test replies are joined from all packets by analyze; a single
+                                // byte of 6 is treated as an acknowledgement.
+                                byte[] oentityByteArray2 = analyze(ref msgb);
                                 if (oentityByteArray2.Length == 1 && oentityByteArray2[0] == 6)
                                 {
                                     msgb = "6";
@@ -360,7 +358,8 @@ namespace M300Config
         /// <summary>
         /// Joins the payload of every packet in Relist, which starts at offset 3: packet k lands at
         /// offset k * 61, and the last one brings what is left of TLength. Calling this also counts
-        /// TNum down to zero.
+        /// TNum down to zero. It returns the string in mode 4, null in modes 1 to 3 and the joined
+        /// payload in the others.
         /// </summary>
         public byte[] analyze(ref string RetrData)
         {
@@ -410,6 +409,7 @@ namespace M300Config
                         _data = oentityByteArray2;
                         break;
                     default:
+                        _data = oentityByteArray;
                         break;
                 }
             }
