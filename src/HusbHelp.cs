@@ -28,7 +28,7 @@ namespace M300Config
         public int TLength = 0;
         public string dType = "";
         public int cmdType = 0;
-        public bool history = false;
+        public bool IsFound = false;
         public bool IsOpen = false;
         private int SNO;
         public delegate void DataRecievedEventHandler(byte[] data);
@@ -40,7 +40,7 @@ namespace M300Config
         public event DataResponseEventHandler DataResponse;
 
         public delegate void DataResponseTypeEventHandler(string Msg);
-        public event DataResponseTypeEventHandler GetType;
+        public event DataResponseTypeEventHandler DataResponseType;
 
         public delegate void BDataResponseEventHandler(byte[] data);
         /// <summary>
@@ -55,7 +55,7 @@ namespace M300Config
         public event TestEventHandler TestMsg;
         /// <summary>
         /// Looks for the device under the first vendor/product pair, then the second; the result
-        /// comes from the history flag that FindDevice sets.
+        /// comes from the IsFound flag that FindDevice sets.
         /// </summary>
         public bool ck_device()
         {
@@ -64,12 +64,12 @@ namespace M300Config
             {
                 this.FindDevice("0011", "1100");
             }
-            return this.history;
+            return this.IsFound;
         }
-        public List<string> getGetHusbList()
+        public List<string> getHusbList()
         {
-            List<string> cusbLIst = new List<string>();
-            return cusbLIst;
+            List<string> husbList = new List<string>();
+            return husbList;
         }
         public static List<InputReport> Relist = new List<InputReport>();
         /// <summary>
@@ -128,7 +128,7 @@ namespace M300Config
                 m_hHandle = IntPtr.Zero;
             }
         }
-        public void Dispost()
+        public void Dispose()
         {
             MsUsbAPI.SetupDiDestroyDeviceInfoList(hDevInfo);
         }
@@ -140,12 +140,12 @@ namespace M300Config
 
             // Only closes when the last FindDevice succeeded; otherwise the stream is left as it
             // is.
-            if (this.history)
+            if (this.IsFound)
             {
 
                   m_oFile?.Close();
                 IsOpen = false;
-                history = false;
+                IsFound = false;
             }
         }
         /// <summary>
@@ -155,11 +155,10 @@ namespace M300Config
         /// </summary>
         public  void SendData(string sendMsg)
         {
-            // HexStringToByte returns the UTF-8 bytes of the text, so the string is sent as
-            // characters rather than parsed from hex.
-            byte[] strByte = HexStringToByte(sendMsg);
+            // The text is sent as its UTF-8 bytes, not parsed from hex.
+            byte[] strByte = StringToByte(sendMsg);
             int sno = 0;
-            int cout = strByte.Length;
+            int totalLength = strByte.Length;
             int s = 0;
             while (strByte.Length > s)
             {
@@ -181,7 +180,7 @@ namespace M300Config
                     s = s + strByte.Length - s;
                 }
                 sno++;
-                oReport.SetData(tempByte, sno, cout, size);
+                oReport.SetData(tempByte, sno, totalLength, size);
                 m_oFile.Write(oReport.Buffer, 0, oReport.BufferLength);
             }
         }
@@ -195,7 +194,7 @@ namespace M300Config
             try
             {
                 int sno = 0;
-                int cout = data.Length;
+                int totalLength = data.Length;
                 int s = 0;
                 while (data.Length > s)
                 {
@@ -215,7 +214,7 @@ namespace M300Config
                         s = s + data.Length - s;
                     }
                     sno++;
-                    oReport.SetData(tempByte, sno, cout, size);
+                    oReport.SetData(tempByte, sno, totalLength, size);
                     m_oFile.Write(oReport.Buffer, 0, oReport.BufferLength);
                 }
             }
@@ -275,7 +274,7 @@ namespace M300Config
                             
                             case 1:
                                 analyze(ref  msgb);
-                                GetType(SelectType(msgb));
+                                DataResponseType(SelectType(msgb));
                                 break;
                             // Sends the low byte of the parsed number straight back as the
                             // follow-up command and switches to mode 3 so the next reply goes to
@@ -285,10 +284,10 @@ namespace M300Config
                                 int SER = 0;
                                 int.TryParse(msgb, out SER);
                                 byte[] bytes = BitConverter.GetBytes(SER);
-                                byte[] oentityByteArray = new byte[1];
-                                Array.Copy(bytes, 0, oentityByteArray, 0, 1);
+                                byte[] command = new byte[1];
+                                Array.Copy(bytes, 0, command, 0, 1);
                                 cmdType = 3;
-                                SendData(oentityByteArray);
+                                SendData(command);
                                 break;
                             case 3:
                                 analyze(ref  msgb);
@@ -308,14 +307,14 @@ namespace M300Config
                             case 13:
                                 // Test replies are joined from all packets by analyze; a single
                                 // byte of 6 is treated as an acknowledgement.
-                                byte[] oentityByteArray2 = analyze(ref msgb);
-                                if (oentityByteArray2.Length == 1 && oentityByteArray2[0] == 6)
+                                byte[] payload = analyze(ref msgb);
+                                if (payload.Length == 1 && payload[0] == 6)
                                 {
                                     msgb = "6";
                                 }
                                 else
                                 {
-                                    msgb = Encoding.UTF8.GetString(oentityByteArray2);
+                                    msgb = Encoding.UTF8.GetString(payload);
                                 }
                                 this.AnalyzeTest(msgb);
                                 break;
@@ -364,52 +363,52 @@ namespace M300Config
         public byte[] analyze(ref string RetrData)
         {
             byte[] _data=null;
-            byte[] oentityByteArray = new byte[this.TLength];
+            byte[] payload = new byte[this.TLength];
             int j = 0;
             foreach (InputReport item in Relist)
             {
                 byte[] buffer = item.Buffer;
                 if (this.TNum == 1)
                 {
-                    Array.Copy(buffer, 3, oentityByteArray, j, this.TLength - j);
+                    Array.Copy(buffer, 3, payload, j, this.TLength - j);
                 }
                 else
                 {
-                    Array.Copy(buffer, 3, oentityByteArray, j, 61);
+                    Array.Copy(buffer, 3, payload, j, 61);
                 }
                 j += 61;
                 this.TNum--;
             }
-            if (oentityByteArray.Length != 0)
+            if (payload.Length != 0)
             {
                 switch (this.cmdType)
                 {
                     case 1:
                         // A model reply must start and end with byte value 37. The two middle
                         // bytes are written in hex, with the second one padded to two digits.
-                        if (oentityByteArray[0].ToString() == "37" && oentityByteArray[oentityByteArray.Length - 1].ToString() == "37")
+                        if (payload[0].ToString() == "37" && payload[payload.Length - 1].ToString() == "37")
                         {
-                            RetrData = oentityByteArray[1].ToString("X") + oentityByteArray[2].ToString("X").PadLeft(2, '0');
+                            RetrData = payload[1].ToString("X") + payload[2].ToString("X").PadLeft(2, '0');
                         }
                         break;
                     case 2:
-                        RetrData = oentityByteArray[0].ToString();
+                        RetrData = payload[0].ToString();
                         break;
                     case 3:
-                        RetrData = oentityByteArray[0].ToString();
+                        RetrData = payload[0].ToString();
                         break;
                     case 4:
                         // In mode 4, byte 3 gives the length of the string that follows from byte
                         // 4; the value built from bytes 1 and 2 is computed but never used.
-                        int sddl = Convert.ToInt32(oentityByteArray[1].ToString()) * 256 + Convert.ToInt32(oentityByteArray[2].ToString());
-                        int sdus = Convert.ToInt32(oentityByteArray[3].ToString());
-                        byte[] oentityByteArray2 = new byte[sdus];
-                        Array.Copy(oentityByteArray, 4, oentityByteArray2, 0, sdus);
-                        RetrData = Encoding.UTF8.GetString(oentityByteArray2).Replace("\0", null);
-                        _data = oentityByteArray2;
+                        int sddl = Convert.ToInt32(payload[1].ToString()) * 256 + Convert.ToInt32(payload[2].ToString());
+                        int textLength = Convert.ToInt32(payload[3].ToString());
+                        byte[] text = new byte[textLength];
+                        Array.Copy(payload, 4, text, 0, textLength);
+                        RetrData = Encoding.UTF8.GetString(text).Replace("\0", null);
+                        _data = text;
                         break;
                     default:
-                        _data = oentityByteArray;
+                        _data = payload;
                         break;
                 }
             }
@@ -504,7 +503,7 @@ namespace M300Config
             return str;
         }
 
-        public static byte[] HexStringToByte(string msg)
+        public static byte[] StringToByte(string msg)
         {
             byte[] bytes = new byte[1024];
             bytes = Encoding.UTF8.GetBytes(msg);
@@ -518,7 +517,7 @@ namespace M300Config
         /// </summary>
         public bool FindDevice(string nVid, string nPid)
         {
-            bool DeviceUnderAnalysis = false;
+            bool found = false;
             string sPath = string.Empty;
             string sVIDPID = string.Format("vid_{0}&pid_{1}", nVid, nPid);
             Guid gHid = HIDGuid;
@@ -538,19 +537,19 @@ namespace M300Config
                     if (sDevicePath.IndexOf(sVIDPID) >= 0)
                     {
                         devicePath = sDevicePath;
-                        DeviceUnderAnalysis = true;
+                        found = true;
                         break;
                     }
                     nCount++;
                 }
-                history = DeviceUnderAnalysis;
-                return history;
+                IsFound = found;
+                return IsFound;
             }
             catch (Exception ex)
             {
                 devicePath = "";
-                history = false;
-                return history;
+                IsFound = false;
+                return IsFound;
             }
         }
 

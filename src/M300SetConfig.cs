@@ -19,7 +19,7 @@ namespace M300Config
         {
             InitializeComponent();
             cmbSort.SelectedIndex = 0;
-            husb.GetType += new HusbHelp.DataResponseTypeEventHandler(husb_GetType);
+            husb.DataResponseType += new HusbHelp.DataResponseTypeEventHandler(husb_DataResponseType);
             husb.DataResponse += new HusbHelp.DataResponseEventHandler(husb_DataResponse);
             husb.BDataResponse += new HusbHelp.BDataResponseEventHandler(husb_BDataResponse);
             husb.DataRecieved += new HusbHelp.DataRecievedEventHandler(husb_DataRecieved);
@@ -36,7 +36,7 @@ namespace M300Config
         {
             Program.formList.Remove(this);
             husb.CloseDevice();
-            husb.Dispost();
+            husb.Dispose();
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace M300Config
             LogTestTxt.Logtest(msg);
         }
 
-        private void husb_GetType(string Msg)
+        private void husb_DataResponseType(string Msg)
         {
             ShowMsg("型号：" + Msg);
         }
@@ -96,7 +96,7 @@ namespace M300Config
         private void btnClose_Click(object sender, EventArgs e)
         {
             husb.CloseDevice();
-            husb.Dispost();
+            husb.Dispose();
             lblState.Text = "设备未连接";
             ShowMsg("设备已关闭");
         }
@@ -119,7 +119,7 @@ namespace M300Config
                 return;
             }
             SendModel model = new SendModel();
-            model.Cmdbyte = HusbHelp.HexStringToByte(txtCmd.Text);
+            model.Cmdbyte = HusbHelp.StringToByte(txtCmd.Text);
             model.Sort = sorts[cmbSort.SelectedIndex];
             husb.cmdType = model.Sort;
             ShowMsg("发送：" + txtCmd.Text);

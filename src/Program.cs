@@ -13,7 +13,7 @@ namespace M300Config
         /// constructor and shows it. It returns null if type is not a Form. This method only reads
         /// formList and never adds to it.
         /// </summary>
-        internal static Form FindOrCreateFrom(Type type)
+        internal static Form FindOrCreateForm(Type type)
         {
             Form obj = null;
             foreach (Form item in formList)
@@ -37,7 +37,7 @@ namespace M300Config
             return obj;
         }
         /// <summary>
-        /// When several open forms share a type, list order decides which one FindOrCreateFrom
+        /// When several open forms share a type, list order decides which one FindOrCreateForm
         /// reuses.
         /// </summary>
         public static List<Form> formList = new List<Form>();  //窗口成员集，

@@ -20,7 +20,7 @@ namespace M300Config.Tests
 
         public Device()
         {
-            Husb.GetType += msg => events.Add("type " + msg);
+            Husb.DataResponseType += msg => events.Add("type " + msg);
             Husb.DataResponse += msg => events.Add("response " + msg);
             Husb.BDataResponse += data => events.Add("info " + Encoding.UTF8.GetString(data));
             Husb.DataRecieved += data => events.Add("data " + HusbHelp.bytesToInt(data, 3, 4));
@@ -46,7 +46,7 @@ namespace M300Config.Tests
         public void Dispose()
         {
             Husb.CloseDevice();
-            Husb.Dispost();
+            Husb.Dispose();
         }
     }
 
@@ -67,7 +67,7 @@ namespace M300Config.Tests
                 HusbHelp found = new HusbHelp();
                 Assert.True(found.ck_device());
                 found.CloseDevice();
-                found.Dispost();
+                found.Dispose();
                 setenv("M300_STUB_DEVICE", "vid_0011&pid_1100", 1);
                 Assert.True(new HusbHelp().ck_device());
                 setenv("M300_STUB_DEVICE", "", 1);

@@ -77,7 +77,7 @@ namespace M300Config.Tests
                 }
                 Assert.Contains(messages.Items.Cast<string>(), m => m.Contains("型号：M300-TH_0"));
 
-                Assert.Same(form, Program.FindOrCreateFrom(typeof(M300SetConfig)));
+                Assert.Same(form, Program.FindOrCreateForm(typeof(M300SetConfig)));
             }
             finally
             {
