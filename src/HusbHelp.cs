@@ -1,4 +1,3 @@
-using M300Config;
 using Microsoft.Win32.SafeHandles;
 using System;
 using System.Collections.Generic;
@@ -93,11 +92,11 @@ namespace M300Config
         {
             //方式为读/写(GENERIC_READ | GENERIC_WRITE)，独占模式写此参数0，重叠方式写1073741824，self.FILE_FLAG_OVERLAPPED
             m_hHandle = MsUsbAPI.CreateFile(devicePath, GENERIC_READ | GENERIC_WRITE, 0, 0, OPEN_EXISTING, FILE_FLAG_OVERLAPPED, 0);
-            if ((IntPtr)m_hHandle != InvalidHandleValue)
+            if (m_hHandle != InvalidHandleValue)
             {
                 IntPtr lpData;
                 //获取设备数据信息
-                if (HidD_GetPreparsedData((IntPtr)this.m_hHandle, out lpData))
+                if (HidD_GetPreparsedData(this.m_hHandle, out lpData))
                 {
                     try
                     {
@@ -175,9 +174,7 @@ namespace M300Config
                 {
                     size = strByte.Length - s;
                     Array.Copy(strByte, s, tempByte, 0, strByte.Length - s);
-                    // This sets s to the total length and ends the loop after the last partial
-                    // chunk.
-                    s = s + strByte.Length - s;
+                    s = strByte.Length;
                 }
                 sno++;
                 oReport.SetData(tempByte, sno, totalLength, size);
@@ -211,7 +208,7 @@ namespace M300Config
                     {
                         size = data.Length - s;
                         Array.Copy(data, s, tempByte, 0, data.Length - s);
-                        s = s + data.Length - s;
+                        s = data.Length;
                     }
                     sno++;
                     oReport.SetData(tempByte, sno, totalLength, size);
@@ -251,7 +248,7 @@ namespace M300Config
                     // Byte 0 is the packet's sequence number. Packet 1 starts a new reply: bytes 1
                     // and 2 give the big-endian total payload length, and the packet count is
                     // rounded up. For example, a length of 130 gives 3 packets.
-                    int no = (int)oInput.Buffer[0];
+                    int no = oInput.Buffer[0];
                     if (no == 1)
                     {
                         this.TLength = Convert.ToInt32(oInput.Buffer[1].ToString("X2") + oInput.Buffer[2].ToString("X2"), 16);
@@ -386,7 +383,7 @@ namespace M300Config
                     case 1:
                         // A model reply must start and end with byte value 37. The two middle
                         // bytes are written in hex, with the second one padded to two digits.
-                        if (payload[0].ToString() == "37" && payload[payload.Length - 1].ToString() == "37")
+                        if (payload[0] == 37 && payload[payload.Length - 1] == 37)
                         {
                             RetrData = payload[1].ToString("X") + payload[2].ToString("X").PadLeft(2, '0');
                         }
@@ -399,9 +396,8 @@ namespace M300Config
                         break;
                     case 4:
                         // In mode 4, byte 3 gives the length of the string that follows from byte
-                        // 4; the value built from bytes 1 and 2 is computed but never used.
-                        int sddl = Convert.ToInt32(payload[1].ToString()) * 256 + Convert.ToInt32(payload[2].ToString());
-                        int textLength = Convert.ToInt32(payload[3].ToString());
+                        // 4.
+                        int textLength = payload[3];
                         byte[] text = new byte[textLength];
                         Array.Copy(payload, 4, text, 0, textLength);
                         RetrData = Encoding.UTF8.GetString(text).Replace("\0", null);
@@ -505,9 +501,7 @@ namespace M300Config
 
         public static byte[] StringToByte(string msg)
         {
-            byte[] bytes = new byte[1024];
-            bytes = Encoding.UTF8.GetBytes(msg);
-            return bytes;
+            return Encoding.UTF8.GetBytes(msg);
 
 
         }
@@ -518,7 +512,6 @@ namespace M300Config
         public bool FindDevice(string nVid, string nPid)
         {
             bool found = false;
-            string sPath = string.Empty;
             string sVIDPID = string.Format("vid_{0}&pid_{1}", nVid, nPid);
             Guid gHid = HIDGuid;
             // Flag 18 is DIGCF_PRESENT | DIGCF_DEVICEINTERFACE, so only devices that are currently

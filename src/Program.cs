@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Net.Sockets;
 using System.Threading;
 namespace M300Config
 {
@@ -65,8 +64,7 @@ namespace M300Config
         static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             Exception error = e.ExceptionObject as Exception;
-            string strDateInfo = error.ToString();
-            LogTestTxt.Logtest(strDateInfo);
+            LogTestTxt.Logtest(error.ToString());
         }
     }
 }
